@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Chooses which rigidbody velocities are sent during serialization.
+/// </summary>
+public enum OnSerializeRigidBody
+{
+	OnlyVelocity,
+	OnlyAngularVelocity,
+	All
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Logging detail, from errors only up to full output.
+/// </summary>
+public enum PhotonLogLevel
+{
+	ErrorsOnly,
+	Informational,
+	Full
+}
