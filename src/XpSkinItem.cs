@@ -38,11 +38,10 @@ public class XpSkinItem : MonoBehaviour
             itemState = SkinItemState.use;
         }
         
-        // Compares ActiveIcon with levelId, while SetAsCancel stores index there; the state stays
-        // use either way.
-        if(itemState == SkinItemState.use && unlockType == (UnlockType)UIManager.instance.User.iconType && levelId == UIManager.instance.User.ActiveIcon)
+        // The equipped skin, whose index SetAsCancel stored as ActiveIcon, shows as cancel.
+        if(itemState == SkinItemState.use && unlockType == (UnlockType)UIManager.instance.User.iconType && index == UIManager.instance.User.ActiveIcon)
         {
-            itemState = SkinItemState.use;
+            itemState = SkinItemState.cancel;
         }
 
 
