@@ -275,7 +275,7 @@ public class NetworkManager : MonoBehaviour
                     {
                         if (player.PlayerPhoton == otherPlayer)
                         {
-                            id = otherPlayer.ID;
+                            id = player.PlayerView.viewID;
                             AllPlayers.Remove(player);
                             break;
                         }
