@@ -285,7 +285,9 @@ public static class Scenes
         var view = ball.AddComponent<PhotonView>();
         ball.AddComponent<Controller>();
         view.ObservedComponents.Add(ball.AddComponent<Senkron>());
-        ball.AddComponent<RPCfunctions>().Heavy = Obj(ball, "Mass", false);
+        var mass = Obj(ball, "Mass", false).AddComponent<Image>();
+        mass.sprite = Art("mass");
+        ball.AddComponent<RPCfunctions>().Heavy = mass.gameObject;
         ball.AddComponent<CollisionManager>();
         ball.AddComponent<ApplyTransform>().enabled = false;
         Add<Text>(ball, "Canvas/Text");
