@@ -248,7 +248,7 @@ namespace UnityEngine
     {
         public static T FromJson<T>(string json)
         {
-            return JsonSerializer.Deserialize<T>(json, new JsonSerializerOptions { IncludeFields = true });
+            return JsonSerializer.Deserialize<T>(json, JsonFx.Json.JsonReader.Options);
         }
     }
 
