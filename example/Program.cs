@@ -79,10 +79,10 @@ public static class Program
                 EngineHost.Broadcast("OnApplicationPause", true);
                 break;
             case "room":
-                PhotonServer.RemoteRoom(w[1], new Hashtable { { "Timerr", "Waiting Users" }, { "Version", "0.2" } });
+                PhotonServer.RemoteRoom(w[1], new Hashtable { { "Timerr", "Waiting Users" }, { "Version", "0.2" } }, UserProperties());
                 break;
             case "join":
-                PhotonServer.RemoteJoin(w[1], new Hashtable { { "UserINF", JsonFx.Json.JsonWriter.Serialize(new UIManager.UserINF()) } });
+                PhotonServer.RemoteJoin(w[1], UserProperties());
                 break;
             case "leave":
                 PhotonServer.RemoteLeave(w[1]);
@@ -92,6 +92,19 @@ public static class Program
                 break;
             case "hit":
                 Hit(w[1]);
+                break;
+            case "timer":
+                PhotonNetwork.room.SetCustomProperties(new Hashtable { { "Timerr", w[1] } });
+                break;
+            case "rpc":
+                string[] call = w[2].Split(' ');
+                PhotonServer.RemoteRpc(BallOf(w[1]).GetPhotonView().viewID, call[0], call.Skip(1).Select(PlayerOf).ToArray<object>());
+                break;
+            case "sync":
+                Sync(w[1], At(w[2]).position);
+                break;
+            case "server":
+                PhotonServer.SetDown(w[1] == "down");
                 break;
             case null:
                 break;
@@ -121,17 +134,44 @@ public static class Program
         }
     }
 
-    // NAME's ball, or this player's ("me"), touches a Block.
+    // The player properties that another player's client shares before it makes or joins a room.
+    static Hashtable UserProperties()
+    {
+        return new Hashtable { { "UserINF", JsonFx.Json.JsonWriter.Serialize(new UIManager.UserINF()) } };
+    }
+
+    static PhotonPlayer PlayerOf(string name)
+    {
+        return name == "me" ? PhotonNetwork.player : PhotonServer.Player(name) ?? throw new ArgumentException("no player " + name);
+    }
+
+    // NAME's ball, or this player's ("me").
+    static GameObject BallOf(string name)
+    {
+        var owner = PlayerOf(name);
+        return GameObject.FindGameObjectsWithTag("Player").FirstOrDefault(b => b.GetPhotonView().owner == owner) ?? throw new ArgumentException("no ball of " + name);
+    }
+
+    // NAME's ball touches a Block.
     static void Hit(string name)
     {
-        var ball = GameObject.FindGameObjectsWithTag("Player").FirstOrDefault(b => name == "me" ? b.GetPhotonView().isMine : b.GetPhotonView().owner.NickName == name);
-        var block = GameObject.FindGameObjectsWithTag("Block").FirstOrDefault();
-        if (ball == null || block == null)
+        var ball = BallOf(name);
+        var block = GameObject.FindGameObjectsWithTag("Block").FirstOrDefault() ?? throw new ArgumentException("no Block");
+        EngineHost.Collide(ball, block, ball.transform.position + new Vector3(0, -0.5f, 0));
+    }
+
+    // NAME's view sync arrives: on the creator, NAME's joystick direction; on a joined player, the creator's
+    // positions, where NAME's ball is at the point and the others stay where they were sent.
+    static void Sync(string name, Vector2 point)
+    {
+        int viewID = BallOf(name).GetPhotonView().viewID;
+        if (NetworkManager.instance.myserver)
         {
-            Console.WriteLine("nothing to hit");
+            PhotonServer.RemoteSerialize(viewID, point);
             return;
         }
-        EngineHost.Collide(ball, block, ball.transform.position + new Vector3(0, -0.5f, 0));
+        var positions = new[] { new Senkron.PosData { I = viewID, x = point.x, y = point.y } };
+        PhotonServer.RemoteSerialize(BallOf(PhotonNetwork.room.Name).GetPhotonView().viewID, JsonFx.Json.JsonWriter.Serialize(positions));
     }
 
     static void Show()
@@ -143,6 +183,7 @@ public static class Program
             var input = go.GetComponent<InputField>();
             var button = go.GetComponent<Button>();
             var image = go.GetComponent<Image>();
+            var sprite = go.GetComponent<SpriteRenderer>();
             if (text != null)
             {
                 parts.Add("\"" + text.text + "\"");
@@ -158,6 +199,10 @@ public static class Program
             if (image != null)
             {
                 parts.Add("image " + (image.sprite == null ? "none" : image.sprite.name) + (image.fillAmount < 1 ? " fill " + image.fillAmount.ToString("0.00") : ""));
+            }
+            if (sprite != null && sprite.enabled)
+            {
+                parts.Add("sprite " + (sprite.sprite == null ? "none" : sprite.sprite.name) + " at " + go.transform.position.x.ToString("0.00", CultureInfo.InvariantCulture) + " " + go.transform.position.y.ToString("0.00", CultureInfo.InvariantCulture));
             }
             if (parts.Count > 0)
             {

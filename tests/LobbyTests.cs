@@ -18,11 +18,11 @@ public class LobbyTests : Play
     [Fact]
     public void LoginNeedsANameAndTheConnection()
     {
-        PhotonServer.SetDown(true);
+        Run("server down");
         Program.Start();
         Assert.Matches(new Regex("^Guest[0-9]{3,5}$"), UIManager.instance.Name.text);
         Assert.False(UIManager.instance.LoginButton.interactable);
-        PhotonServer.SetDown(false);
+        Run("server up");
         PhotonNetwork.Reconnect();
         Run("wait 0.1");
         Assert.True(UIManager.instance.LoginButton.interactable);

@@ -12,7 +12,7 @@ public class MatchTests : Play
     public void QuickPlayCreatesARoomWhenNoneFits()
     {
         Login();
-        PhotonServer.RemoteRoom("old", new Hashtable { { "Timerr", "Waiting Users" }, { "Version", "0.1" } });
+        PhotonServer.RemoteRoom("old", new Hashtable { { "Timerr", "Waiting Users" }, { "Version", "0.1" } }, new Hashtable());
         Run("room closed", "wait 0.1");
         PhotonServer.rooms[1].IsOpen = false;
         Run("click Canvas/Lobby/Main/Play");
@@ -45,12 +45,9 @@ public class MatchTests : Play
     public void QuickPlayReconnectsFirstAndGivesUpAfterTenSeconds()
     {
         Login();
-        PhotonServer.SetDown(true);
-        PhotonServer.SetDown(false);
-        Run("click Canvas/Lobby/Main/Play", "wait 0.2");
+        Run("server down", "server up", "click Canvas/Lobby/Main/Play", "wait 0.2");
         Assert.NotNull(PhotonNetwork.room);
-        Run("click Canvas/Lobby/Room/Leave", "wait 0.1");
-        PhotonServer.SetDown(true);
+        Run("click Canvas/Lobby/Room/Leave", "wait 0.1", "server down");
         var lobby = UIManager.instance;
         Run("click Canvas/Lobby/Main/Play", "wait 9.5");
         Assert.Same(lobby, UIManager.instance);
@@ -99,12 +96,11 @@ public class MatchTests : Play
     public void AJoinedPlayerLoadsTheGameWhenTheTimerReachesZero()
     {
         Login();
-        Run("room bob", "wait 0.1", "click Canvas/Lobby/Main/Play", "wait 0.1");
-        PhotonNetwork.room.SetCustomProperties(new Hashtable { { "Timerr", "5" } });
-        Run("wait 0.1");
+        Run("room bob", "wait 0.1", "click Canvas/Lobby/Main/Play", "wait 0.1", "timer 5", "wait 0.1");
         Assert.Equal("5", Text("Canvas/Lobby/Room/Timer"));
-        PhotonNetwork.room.SetCustomProperties(new Hashtable { { "Timerr", "0" } });
-        Run("wait 0.1");
+        Assert.Equal("Classic", UIManager.instance.RoomUsers[0].Logo.sprite.name);
+        Assert.Equal(PhotonNetwork.player.NickName, Text("Canvas/Lobby/Room/Player2/Name"));
+        Run("timer 0", "wait 0.1");
         Assert.Equal("Game", SceneManagerHelper.ActiveSceneName);
     }
 
@@ -148,8 +144,7 @@ public class MatchTests : Play
 
         var bob = Ball("bob");
         float bobX = bob.transform.position.x;
-        PhotonServer.RemoteSerialize(bob.GetPhotonView().viewID, new Vector2(-1, 0));
-        Run("wait 0.5");
+        Run("sync bob -1 0", "wait 0.5");
         Assert.True(bob.transform.position.x < bobX);
         var sent = JsonFx.Json.JsonReader.Deserialize<Senkron.PosData[]>((string)PhotonServer.written[me.GetPhotonView().viewID][0]);
         Assert.Contains(sent, p => p != null && p.I == bob.GetPhotonView().viewID && Math.Abs(p.x - bob.transform.position.x) < 0.1);
@@ -177,10 +172,7 @@ public class MatchTests : Play
         var bob = Ball("bob");
         Run("down GameUI/Controls/Joystick 100 50", "wait 0.1");
         Assert.Equal(new Vector2(0, -1), PhotonServer.written[NetworkManager.instance.MyPlayer.PlayerView.viewID][0]);
-        var positions = new Senkron.PosData[4];
-        positions[0] = new Senkron.PosData { I = bob.GetPhotonView().viewID, x = 2, y = 1 };
-        PhotonServer.RemoteSerialize(bob.GetPhotonView().viewID, JsonFx.Json.JsonWriter.Serialize(positions));
-        Run("wait 0.5");
+        Run("sync bob 2 1", "wait 0.5");
         Assert.Equal(2, bob.transform.position.x, 1);
         Assert.Equal(1, bob.transform.position.y, 1);
     }
@@ -198,8 +190,7 @@ public class MatchTests : Play
         Assert.True(Sent("GetNormal"));
 
         var bob = Ball("bob");
-        PhotonServer.RemoteRpc(bob.GetPhotonView().viewID, "GetHeavy");
-        Run("wait 0.1");
+        Run("rpc bob GetHeavy", "wait 0.1");
         Assert.True(bob.transform.Find("Mass").gameObject.activeSelf);
         Assert.Equal(4, bob.GetComponent<Rigidbody2D>().mass);
     }
@@ -232,10 +223,7 @@ public class MatchTests : Play
     {
         JoinMatchOf("bob");
         var me = NetworkManager.instance.MyPlayer.PlayerGO;
-        int bob = Ball("bob").GetPhotonView().viewID;
-        PhotonServer.RemoteRpc(me.GetPhotonView().viewID, "GetDieInfo");
-        PhotonServer.RemoteRpc(bob, "GetStart", Player("bob"));
-        Run("wait 0.1");
+        Run("rpc me GetDieInfo", "rpc bob GetStart bob", "wait 0.1");
         Assert.False(me.GetComponent<SpriteRenderer>().enabled);
         Assert.Equal("bob", Text("GameUI/Score/Winner/Name"));
         Run("wait 4.2");
@@ -243,8 +231,7 @@ public class MatchTests : Play
         Assert.False(Shown("GameUI/ScoreBack"));
 
         PhotonNetwork.player.SetScore(3);
-        PhotonServer.RemoteRpc(bob, "GetNewGame", PhotonNetwork.player);
-        Run("wait 0.1");
+        Run("rpc bob GetNewGame me", "wait 0.1");
         Assert.True(Shown("GameUI/Score/Back"));
         Assert.Equal(65, XpManager.instance.xpToAdd);
     }
@@ -277,8 +264,7 @@ public class MatchTests : Play
     {
         SavedUser(90);
         JoinMatchOf("bob");
-        PhotonServer.RemoteRpc(Ball("bob").GetPhotonView().viewID, "GetNewGame", PhotonNetwork.player);
-        Run("wait 0.1", "click GameUI/Score/Back", "wait 0.1");
+        Run("rpc bob GetNewGame me", "wait 0.1", "click GameUI/Score/Back", "wait 0.1");
         Assert.Null(PhotonNetwork.room);
         Assert.Equal("+50XP", Text("Canvas/EarnedXp/Earned"));
         Assert.Equal("+100", Text("Canvas/EarnedXp/Double/Text"));
@@ -307,8 +293,7 @@ public class MatchTests : Play
         var lobby = UIManager.instance;
         Run("pause");
         Assert.Same(lobby, UIManager.instance);
-        PhotonServer.SetDown(true);
-        Run("pause");
+        Run("server down", "pause");
         Assert.NotSame(lobby, UIManager.instance);
     }
 

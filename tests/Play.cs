@@ -104,19 +104,12 @@ public abstract class Play : IDisposable
     protected static void JoinMatchOf(string creator)
     {
         Login();
-        Run("room " + creator, "wait 0.1", "click Canvas/Lobby/Main/Play", "wait 0.1");
-        PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "Timerr", "0" } });
-        Run("wait 0.1", "spawn " + creator, "wait 0.2");
+        Run("room " + creator, "wait 0.1", "click Canvas/Lobby/Main/Play", "wait 0.1", "timer 0", "wait 0.1", "spawn " + creator, "wait 0.2");
     }
 
     protected static GameObject Ball(string nickName)
     {
         return GameObject.FindGameObjectsWithTag("Player").First(b => b.GetPhotonView().owner.NickName == nickName);
-    }
-
-    protected static PhotonPlayer Player(string nickName)
-    {
-        return PhotonServer.Player(nickName);
     }
 
     protected static bool Sent(string method)

@@ -146,27 +146,35 @@ internal static class PhotonServer
         return PhotonNetwork.playerList.FirstOrDefault(p => p.NickName == nickName);
     }
 
-    // The server drops this client, or lets it connect again.
+    // The server drops this client, which leaves its room as PUN cleans up, or lets it connect again.
     internal static void SetDown(bool isDown)
     {
         down = isDown;
         if (isDown && PhotonNetwork.connectionState != ConnectionState.Disconnected)
         {
-            if (PhotonNetwork.room != null)
-            {
-                Leave(PhotonNetwork.player);
-                PhotonNetwork.room = null;
-            }
+            PhotonNetwork.LeaveRoom();
             PhotonNetwork.connectionState = ConnectionState.Disconnected;
             PhotonNetwork.insideLobby = false;
         }
     }
 
+    // Another player, with the properties that their client sets, enters a room.
+    static PhotonPlayer Add(Room room, string nickName, Hashtable playerProperties)
+    {
+        var player = new PhotonPlayer { NickName = nickName, ID = ++room.lastId };
+        foreach (var p in playerProperties)
+        {
+            player.CustomProperties[p.Key] = p.Value;
+        }
+        room.players.Add(player);
+        return player;
+    }
+
     // A room made by another player, listed in the lobby.
-    internal static void RemoteRoom(string nickName, Hashtable properties)
+    internal static void RemoteRoom(string nickName, Hashtable properties, Hashtable playerProperties)
     {
         var room = new Room(nickName, new RoomOptions { MaxPlayers = 4, CustomRoomProperties = properties });
-        room.players.Add(new PhotonPlayer { NickName = nickName, ID = ++room.lastId });
+        Add(room, nickName, playerProperties);
         rooms.Add(room);
         Later(() =>
         {
@@ -177,20 +185,11 @@ internal static class PhotonServer
         });
     }
 
-    // Another player joins this player's room, with the properties that their client sets.
-    internal static void RemoteJoin(string nickName, Hashtable properties)
+    // Another player joins this player's room.
+    internal static void RemoteJoin(string nickName, Hashtable playerProperties)
     {
         var room = PhotonNetwork.room ?? throw new InvalidOperationException("this player is in no room");
-        Later(() =>
-        {
-            var player = new PhotonPlayer { NickName = nickName, ID = ++room.lastId };
-            foreach (var p in properties)
-            {
-                player.CustomProperties[p.Key] = p.Value;
-            }
-            room.players.Add(player);
-            EngineHost.Broadcast("OnPhotonPlayerConnected", player);
-        });
+        Later(() => EngineHost.Broadcast("OnPhotonPlayerConnected", Add(room, nickName, playerProperties)));
     }
 
     // Another player leaves this player's room; what they instantiated goes with them, as PUN cleans up.
