@@ -146,7 +146,7 @@ public static class Program
     }
 
     // NAME's ball, or this player's ("me").
-    static GameObject BallOf(string name)
+    public static GameObject BallOf(string name)
     {
         var owner = PlayerOf(name);
         return GameObject.FindGameObjectsWithTag("Player").FirstOrDefault(b => b.GetPhotonView().owner == owner) ?? throw new ArgumentException("no ball of " + name);

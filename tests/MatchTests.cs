@@ -122,11 +122,11 @@ public class MatchTests : Play
         Assert.Equal(2, balls.Length);
         Assert.All(balls, b => Assert.Contains(b.transform.position, spawns));
         Assert.NotEqual(balls[0].transform.position, balls[1].transform.position);
-        Assert.Equal("bob", Ball("bob").transform.Find("Canvas/Text").GetComponent<Text>().text);
-        Assert.Equal("Classic", Ball("bob").GetComponent<SpriteRenderer>().sprite.name);
-        Assert.Equal(RigidbodyType2D.Kinematic, Ball("bob").GetComponent<Rigidbody2D>().bodyType);
+        Assert.Equal("bob", Program.BallOf("bob").transform.Find("Canvas/Text").GetComponent<Text>().text);
+        Assert.Equal("Classic", Program.BallOf("bob").GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal(RigidbodyType2D.Kinematic, Program.BallOf("bob").GetComponent<Rigidbody2D>().bodyType);
         Run("wait 4");
-        Assert.Equal(RigidbodyType2D.Dynamic, Ball("bob").GetComponent<Rigidbody2D>().bodyType);
+        Assert.Equal(RigidbodyType2D.Dynamic, Program.BallOf("bob").GetComponent<Rigidbody2D>().bodyType);
     }
 
     [Fact]
@@ -142,7 +142,7 @@ public class MatchTests : Play
         Run("wait 0.5", "up GameUI/Controls/Joystick");
         Assert.True(me.transform.position.x > x);
 
-        var bob = Ball("bob");
+        var bob = Program.BallOf("bob");
         float bobX = bob.transform.position.x;
         Run("sync bob -1 0", "wait 0.5");
         Assert.True(bob.transform.position.x < bobX);
@@ -169,7 +169,7 @@ public class MatchTests : Play
     public void OnAJoinedPlayerTheJoystickIsSentAndTheBallsGlideToTheCreatorsPositions()
     {
         JoinMatchOf("bob");
-        var bob = Ball("bob");
+        var bob = Program.BallOf("bob");
         Run("down GameUI/Controls/Joystick 100 50", "wait 0.1");
         Assert.Equal(new Vector2(0, -1), PhotonServer.written[NetworkManager.instance.MyPlayer.PlayerView.viewID][0]);
         Run("sync bob 2 1", "wait 0.5");
@@ -189,7 +189,7 @@ public class MatchTests : Play
         Assert.False(mass.activeSelf);
         Assert.True(Sent("GetNormal"));
 
-        var bob = Ball("bob");
+        var bob = Program.BallOf("bob");
         Run("rpc bob GetHeavy", "wait 0.1");
         Assert.True(bob.transform.Find("Mass").gameObject.activeSelf);
         Assert.Equal(4, bob.GetComponent<Rigidbody2D>().mass);
@@ -204,7 +204,7 @@ public class MatchTests : Play
         {
             maps.Add(GameObject.FindGameObjectsWithTag("Block")[0].transform.parent.gameObject.name);
             Run("hit bob");
-            Assert.False(Ball("bob").GetComponent<SpriteRenderer>().enabled);
+            Assert.False(Program.BallOf("bob").GetComponent<SpriteRenderer>().enabled);
             Assert.Equal(round, PhotonNetwork.player.GetScore());
             Assert.True(Shown("GameUI/ScoreBack"));
             Run("wait 4.5");
@@ -250,7 +250,7 @@ public class MatchTests : Play
     public void OthersLeavingFreeTheirEntriesAndTheLastEndsTheGame()
     {
         Match("bob", "carl");
-        int carl = Ball("carl").GetPhotonView().viewID;
+        int carl = Program.BallOf("carl").GetPhotonView().viewID;
         Run("leave carl", "wait 0.1");
         Assert.Equal(2, NetworkManager.instance.AllPlayers.Count);
         Assert.DoesNotContain(Senkron.UsersTransforms, p => p != null && p.I == carl);

@@ -107,11 +107,6 @@ public abstract class Play : IDisposable
         Run("room " + creator, "wait 0.1", "click Canvas/Lobby/Main/Play", "wait 0.1", "timer 0", "wait 0.1", "spawn " + creator, "wait 0.2");
     }
 
-    protected static GameObject Ball(string nickName)
-    {
-        return GameObject.FindGameObjectsWithTag("Player").First(b => b.GetPhotonView().owner.NickName == nickName);
-    }
-
     protected static bool Sent(string method)
     {
         return PhotonServer.rpcs.Any(r => r.method == method && r.target == PhotonTargets.Others);
