@@ -106,6 +106,12 @@ public static class Program
             case "server":
                 PhotonServer.SetDown(w[1] == "down");
                 break;
+            case "score":
+                PlayerOf(w[1]).SetScore(int.Parse(w[2]));
+                break;
+            case "enable":
+                (EngineHost.objects.FirstOrDefault(o => PathOf(o.transform) == w[1]) ?? throw new ArgumentException("nothing at " + w[1])).SetActive(true);
+                break;
             case null:
                 break;
             default:

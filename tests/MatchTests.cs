@@ -230,8 +230,9 @@ public class MatchTests : Play
         Assert.True(me.GetComponent<SpriteRenderer>().enabled);
         Assert.False(Shown("GameUI/ScoreBack"));
 
-        PhotonNetwork.player.SetScore(3);
-        Run("rpc bob GetNewGame me", "wait 0.1");
+        Run("score bob 1", "rpc bob GetStart bob", "wait 0.1");
+        Assert.Equal("bob 1", Text("GameUI/Score/Player1"));
+        Run("score me 3", "rpc bob GetNewGame me", "wait 0.1");
         Assert.True(Shown("GameUI/Score/Back"));
         Assert.Equal(65, XpManager.instance.xpToAdd);
     }
@@ -240,8 +241,7 @@ public class MatchTests : Play
     public void TheCreatorLeavingSendsAJoinedPlayerBackWithXp()
     {
         JoinMatchOf("bob");
-        PhotonNetwork.player.SetScore(2);
-        Run("leave bob", "wait 0.1");
+        Run("score me 2", "leave bob", "wait 0.1");
         Assert.Equal("Lobby", SceneManagerHelper.ActiveSceneName);
         Assert.Equal(10, XpManager.instance.xpToAdd);
     }
@@ -302,7 +302,7 @@ public class MatchTests : Play
     {
         JoinMatchOf("bob");
         Assert.Null(NetworkManager.instance.MyPlayer.PlayerGO.GetComponent<Rigidbody2D>());
-        EngineHost.objects.First(o => o.name == "TakeServer").SetActive(true);
+        Run("enable TakeServer");
         Assert.True(NetworkManager.instance.myserver);
         Assert.All(GameObject.FindGameObjectsWithTag("Player"), b => Assert.NotNull(b.GetComponent<Rigidbody2D>()));
         Assert.True(NetworkManager.instance.MyPlayer.PlayerControl.enabled);
