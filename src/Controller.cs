@@ -148,7 +148,7 @@ public class Controller : Photon.MonoBehaviour {
 
      velocity = new Vector2(moveDir.x * 1.2f, moveDir.y );
 
-            rigid.AddForce(velocity * flyForce * Time.fixedDeltaTime);
+            rigid.AddForce(velocity * flyForce * Time.deltaTime);
 
 
             rigid.mass = isheavy ? 6 : 1;

@@ -358,10 +358,7 @@ public class NetworkManager : MonoBehaviour
         RoomInfo[] ri = PhotonNetwork.GetRoomList();
         foreach (RoomInfo room in ri)
         {
-            foreach (var item in room.CustomProperties)
-            {
-                UIManager.instance.Rooms[0].PlayerCount += room.PlayerCount;
-            }
+            UIManager.instance.Rooms[0].PlayerCount += room.PlayerCount;
         }
         UIManager.instance.UpdateUserCount();
 

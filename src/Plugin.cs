@@ -53,6 +53,7 @@ public class AdvertisementManager : MonoBehaviour {
             }
             catch (Exception)
             {  
+                isShown = true;
                 yield break;
             }
             if (string.IsNullOrEmpty(data.yayinDurum) || data.yayinDurum.ToLower() == "false") {

@@ -93,10 +93,10 @@ public class UIManager : MonoBehaviour
         XpManager.instance.RefreshUserXp();
         adController.current.showAdNoCallBack();
 
-        // One-time grant keyed by "has50coin": Cash is set, not added, to 100 and saved.
+        // One-time grant keyed by "has50coin": Cash is raised to at least 100 and saved.
         if(PlayerPrefs.GetInt("has50coin",0) == 0)
         {
-            User.Cash = 100;
+            User.Cash = Mathf.Max(User.Cash, 100);
             SetCoinVisual();
             PlayerPrefs.SetInt("has50coin",2);
         }

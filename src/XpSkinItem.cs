@@ -88,8 +88,10 @@ public class XpSkinItem : MonoBehaviour
         // the network so other players see it.
         UIManager.instance.User.iconType = (int)unlockType;
         UIManager.instance.User.ActiveIcon = index;
-        // Adds index again each time, so Icons can hold duplicates.
-        UIManager.instance.User.Icons.Add(index);
+        if (!UIManager.instance.User.Icons.Contains(index))
+        {
+            UIManager.instance.User.Icons.Add(index);
+        }
         UIManager.instance.SaveUserINF();
         XpManager.instance.SetActiveToCancel(index);
         NetworkManager.instance.UpdateUserProps(UIManager.instance.User);

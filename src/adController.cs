@@ -163,7 +163,7 @@ public class adController : MonoBehaviour {
     }
     public void showAd(System.Action callback = null)
     {
-        // Set even when no ad is shown, so a skipped ad never runs the callback.
+        // When no ad is shown, the callback runs at once.
         interAdResult = null;
         if (callback != null)
         {
@@ -173,6 +173,11 @@ public class adController : MonoBehaviour {
         {
             HZInterstitialAd.Show();
             timeCheckStart(ad2adDelayTime);
+        }
+        else if (callback != null)
+        {
+            interAdResult = null;
+            callback();
         }
     }
     public void showAdNoCallBack()

@@ -34,6 +34,9 @@ public class AdsTests : Play
         Assert.Equal(1, Interstitials);
         LobbyOpensAgain();
         Assert.Equal(1, Interstitials);
+        int continued = 0;
+        adController.current.showAd(() => continued++);
+        Assert.Equal(1, continued);
         Run("wait 180");
         Items.IsNoAds = true;
         LobbyOpensAgain();
@@ -41,6 +44,7 @@ public class AdsTests : Play
         Items.IsNoAds = false;
         LobbyOpensAgain();
         Assert.Equal(2, Interstitials);
+        Assert.Equal(1, continued);
     }
 
     [Fact]

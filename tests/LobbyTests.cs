@@ -53,6 +53,12 @@ public class LobbyTests : Play
         Restart();
         Program.Start();
         Assert.Equal("40", UIManager.instance.CashText.text);
+        User.Cash = 400;
+        UIManager.instance.SetCoinVisual();
+        PlayerPrefs.SetInt("has50coin", 0);
+        Restart();
+        Program.Start();
+        Assert.Equal("400", UIManager.instance.CashText.text);
     }
 
     [Fact]

@@ -110,6 +110,12 @@ public class MatchTests : Play
         Login();
         Run("room bob", "wait 0.1");
         Assert.Matches("^1[0-2][0-9] Online$", Text("Canvas/Lobby/Main/Online"));
+        for (int i = 1; i < 100; i++)
+        {
+            Run("room p" + i);
+        }
+        Run("wait 0.1");
+        Assert.Equal("100 Online", Text("Canvas/Lobby/Main/Online"));
     }
 
     [Fact]

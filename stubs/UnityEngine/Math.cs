@@ -187,6 +187,11 @@ namespace UnityEngine
         {
             return value < 0 ? 0 : value > 1 ? 1 : value;
         }
+
+        public static int Max(int a, int b)
+        {
+            return a > b ? a : b;
+        }
     }
 
     public static class Random
