@@ -54,14 +54,14 @@ public class GameManager : Photon.MonoBehaviour {
         GameObject[] SpawnPos = GameObject.FindGameObjectsWithTag("Respawn");
        
 
-        for (int ı = 0; ı < GameObject.FindGameObjectsWithTag("Player").Length; ı++)
+        for (int i = 0; i < GameObject.FindGameObjectsWithTag("Player").Length; i++)
         {
-            int imhere = UnityEngine.Random.Range(0, SpawnPos.Length);
+            int randomIndex = UnityEngine.Random.Range(0, SpawnPos.Length);
             bool usedbefore = false;
 
             foreach (var item in usedNumbers)
             {
-                if (item == imhere)
+                if (item == randomIndex)
                 {
                     usedbefore = true;
                     break;
@@ -70,11 +70,11 @@ public class GameManager : Photon.MonoBehaviour {
 
             if (!usedbefore)
             {
-                GameObject.FindGameObjectsWithTag("Player")[ı].transform.position = SpawnPos[imhere].transform.position; usedNumbers.Add(imhere);
+                GameObject.FindGameObjectsWithTag("Player")[i].transform.position = SpawnPos[randomIndex].transform.position; usedNumbers.Add(randomIndex);
             }
             else
             {
-                ı--;
+                i--;
             }
         }
         usedNumbers.Clear();
@@ -179,18 +179,18 @@ public class GameManager : Photon.MonoBehaviour {
     {
         RoundCount = 2;
 
-        int lala = 0;
+        int mapIndex = 0;
 
         bool loopEnd = false;
 
         while (!loopEnd)
         {
-            int imhere = UnityEngine.Random.Range(0, Maps.Count);
+            int randomIndex = UnityEngine.Random.Range(0, Maps.Count);
             bool usedbefore = false;
 
             foreach (var item in UsedIndexs)
             {
-                if (item == imhere)
+                if (item == randomIndex)
                 {
                     usedbefore = true;
                     break;
@@ -199,8 +199,8 @@ public class GameManager : Photon.MonoBehaviour {
 
             if (!usedbefore)
             {
-                lala = imhere;
-                UsedIndexs.Add(imhere);
+                mapIndex = randomIndex;
+                UsedIndexs.Add(randomIndex);
                 loopEnd = true;
                 break;
             }
@@ -212,8 +212,8 @@ public class GameManager : Photon.MonoBehaviour {
 
         }
 
-        map = PhotonNetwork.Instantiate(Maps[lala].name, Vector3.zero, Quaternion.identity, 0);
-        lastMapIndex = lala;
+        map = PhotonNetwork.Instantiate(Maps[mapIndex].name, Vector3.zero, Quaternion.identity, 0);
+        lastMapIndex = mapIndex;
 
 
     }

@@ -59,11 +59,11 @@ public class NetworkManager : MonoBehaviour
             if (!success)
 
             {
-                foreach (RoomInfo games in PhotonNetwork.GetRoomList())
+                foreach (RoomInfo room in PhotonNetwork.GetRoomList())
                 {
-                    if (games.PlayerCount < 4 && games.IsOpen == true && games.CustomProperties["Version"] != null && games.CustomProperties["Version"].ToString() == "0.2")
+                    if (room.PlayerCount < 4 && room.IsOpen == true && room.CustomProperties["Version"] != null && room.CustomProperties["Version"].ToString() == "0.2")
                     {
-                        PhotonNetwork.JoinRoom(games.Name);
+                        PhotonNetwork.JoinRoom(room.Name);
                         success = true;
                         break;
                     }
@@ -72,8 +72,8 @@ public class NetworkManager : MonoBehaviour
             if (!success)
             {
                 RoomOptions roomOptions = new RoomOptions() { CustomRoomPropertiesForLobby = new string[] { "Timerr", "Version" } };
-                ExitGames.Client.Photon.Hashtable costumeProp = new ExitGames.Client.Photon.Hashtable() { { "Timerr", "Waiting Users" }, { "Version", "0.2" } };
-                roomOptions.CustomRoomProperties = costumeProp;
+                ExitGames.Client.Photon.Hashtable customProps = new ExitGames.Client.Photon.Hashtable() { { "Timerr", "Waiting Users" }, { "Version", "0.2" } };
+                roomOptions.CustomRoomProperties = customProps;
                 roomOptions.MaxPlayers = 4;
                 PhotonNetwork.CreateRoom(null, roomOptions, TypedLobby.Default);
             }
