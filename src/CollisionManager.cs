@@ -58,7 +58,7 @@ public class CollisionManager : Photon.MonoBehaviour {
                             StartCoroutine(GameManager.instance.NewGame(item.GetComponent<PhotonView>().owner));
                             StartCoroutine(GameUIManager.instance.OpenFinishScreen(item.GetComponent<PhotonView>().owner));
 
-                            XpManager.instance.CalculateEarnedXp(PhotonNetwork.player.GetScore(),  item.GetComponent<PhotonView>().owner == PhotonNetwork.player ? true :false);
+                            XpManager.instance.CalculateEarnedXp(PhotonNetwork.player.GetScore(),  item.GetComponent<PhotonView>().owner == PhotonNetwork.player);
                             
 
                         }

@@ -88,7 +88,7 @@ public class RPCfunctions : Photon.MonoBehaviour
     public void GetNewGame(PhotonPlayer Winner)
     {
         StartCoroutine(GameUIManager.instance.OpenFinishScreen(Winner));
-        XpManager.instance.CalculateEarnedXp(PhotonNetwork.player.GetScore(), Winner == PhotonNetwork.player ? true : false);
+        XpManager.instance.CalculateEarnedXp(PhotonNetwork.player.GetScore(), Winner == PhotonNetwork.player);
 
 
 

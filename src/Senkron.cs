@@ -87,8 +87,7 @@ public class Senkron : Photon.MonoBehaviour
 
     void SetTransforms(string TransformJson)
     {
-        PosData[] posData = new PosData[4];
-        posData = JsonFx.Json.JsonReader.Deserialize<PosData[]>(TransformJson);
+        PosData[] posData = JsonFx.Json.JsonReader.Deserialize<PosData[]>(TransformJson);
 
 
 

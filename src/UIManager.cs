@@ -240,8 +240,7 @@ public class UIManager : MonoBehaviour
         {
             string inf = PlayerPrefs.GetString("UserINF");
 
-            var deserialized = JsonReader.Deserialize<UserINF>(inf);
-            User = deserialized;
+            User = JsonReader.Deserialize<UserINF>(inf);
             NetworkManager.instance.UpdateUserProps(User);
           
         }
@@ -516,7 +515,7 @@ public class UIManager : MonoBehaviour
         xpProgressText.text = xpInLevel + "/" + levelXp;
         userLevelTxt.text = level.ToString();
         // Assumes GetXpAmountOfLevel is above zero; a zero gives an infinite or NaN fill.
-        xpFillImage.fillAmount = (float)xpInLevel / (float)levelXp;
+        xpFillImage.fillAmount = (float)xpInLevel / levelXp;
 
     }
 
