@@ -28,7 +28,7 @@ public class MoveJoystick : MonoBehaviour ,IPointerUpHandler, IDragHandler, IPoi
 
     }
 
-    void MyUpdate(PointerEventData data)
+    void MoveKnob(PointerEventData data)
     {
 
         // Variable to store touch position
@@ -68,12 +68,12 @@ public class MoveJoystick : MonoBehaviour ,IPointerUpHandler, IDragHandler, IPoi
 
     public void OnDrag(PointerEventData eventData)
     {
-        MyUpdate(eventData);
+        MoveKnob(eventData);
     }
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        MyUpdate(eventData);
+        MoveKnob(eventData);
     }
 
     public void OnPointerUp(PointerEventData eventData)
